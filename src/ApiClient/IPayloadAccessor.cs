@@ -1,0 +1,9 @@
+namespace PrilaNia.Engine.ApiClient
+{
+    public interface IPayloadAccessor
+    {
+        string RawPayload { get; }
+
+        TPayload GetPayload<TPayload>();
+    }
+}

@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+using PrilaNia.Engine.ApiClient;
+
+namespace PrilaNia.Engine.Events.IntermediateEvents
+{
+    interface IIntermediateEventApiClient
+    {
+        Task<IntermediateEvent> GetIntermediateEvent();
+    }
+}

@@ -1,0 +1,33 @@
+using PrilaNia.Engine.ApiClient;
+using PrilaNia.Engine.Events.IntermediateEvents.Requests;
+using PrilaNia.Engine.Identities;
+using System.Threading.Tasks;
+
+namespace PrilaNia.Engine.Events.IntermediateEvents
+{
+    /// <summary>
+    /// Fetches one intermediate throw event per call using the current identity.
+    /// </summary>
+    internal sealed class IntermediateEventApiClient : IIntermediateEventApiClient
+    {
+        private readonly IApiClient apiClient;
+        private readonly IIdentityAccessor identityAccessor;
+
+        public IntermediateEventApiClient(IApiClient apiClient, IIdentityAccessor identityAccessor)
+        {
+            this.apiClient = apiClient;
+            this.identityAccessor = identityAccessor;
+        }
+
+        public async Task<IntermediateEvent> GetIntermediateEvent()
+        {
+            var request = new IntermediateThrowEventTriggeredRequest();
+
+            // The identity is read on every call, so a change in the accessor takes effect on the
+            // next poll.
+            var result = await apiClient.SendAsync<IntermediateEvent>(identityAccessor.Identity, request);
+
+            return result;
+        }
+    }
+}
