@@ -15,7 +15,7 @@ namespace PrilaNia.Engine.ApiClient
             StopToken = CancellationToken.None;
         }
 
-        public abstract (HttpMethod httpMethod, Uri uri, object payload) BuildRequestData();
+        public abstract (HttpMethod Method, Uri Uri, object Payload) BuildRequestData();
 
         public CancellationToken StopToken { get; set; }
 

@@ -8,7 +8,7 @@ namespace PrilaNia.Engine.ExternalTasks
     /// </summary>
     public class WorkerSettings : IValidatable
     {
-        public OperatingMode OperatingMode { get; set; }
+        public WorkerOperatingMode OperatingMode { get; set; }
 
         /// <summary>
         /// The default ID is created once per process, so every worker that keeps it shares the
@@ -73,7 +73,7 @@ namespace PrilaNia.Engine.ExternalTasks
             if (MaxParallelWorkerCount <= 0)
                 throw new ArgumentException($"Max. worker count '{MaxParallelWorkerCount}' should be positive.");
 
-            if (!Enum.IsDefined(typeof(OperatingMode), OperatingMode))
+            if (!Enum.IsDefined(typeof(WorkerOperatingMode), OperatingMode))
                 throw new ArgumentException($"Batching mode of value '{OperatingMode}' is undefined.");
 
             // The longest time one cycle can normally take. With the defaults it is 30 + 30 + 0 =

@@ -9,7 +9,7 @@ namespace PrilaNia.Engine.ApplicationInfo.Requests
     /// </summary>
     public sealed class GetApplicationInfoRequest : BaseRequest<ApplicationInfo>
     {
-        public override (HttpMethod httpMethod, Uri uri, object payload) BuildRequestData()
+        public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
         {
             var requestUri = BuildUri();
 

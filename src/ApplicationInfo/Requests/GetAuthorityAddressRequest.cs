@@ -9,7 +9,7 @@ namespace PrilaNia.Engine.ApplicationInfo.Requests
     /// </summary>
     public sealed class GetAuthorityAddressRequest : BaseRequest<string>
     {
-        public override (HttpMethod httpMethod, Uri uri, object payload) BuildRequestData()
+        public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
         {
             var requestUri = BuildUri();
 

@@ -1,5 +1,4 @@
 using PrilaNia.Engine.Events.IntermediateEvents.CallStrategies;
-using PrilaNia.Engine.Events.IntermediateEvents.Exceptions;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using System;

@@ -29,7 +29,7 @@ namespace PrilaNia.Engine.ExternalTasks.Requests
                 throw new ArgumentException("Additional duration must be positive.", nameof(AdditionalDuration));
         }
 
-        public override (HttpMethod httpMethod, Uri requestUri, object payload) BuildRequestData()
+        public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
         {
             var requestUri = BuildUri();
             var payload = BuildRequestPayload();

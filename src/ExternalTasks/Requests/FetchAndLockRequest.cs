@@ -50,7 +50,7 @@ namespace PrilaNia.Engine.ExternalTasks.Requests
                 throw new ArgumentException("Lock duration must be positive.", nameof(LockDuration));
         }
 
-        public override (HttpMethod httpMethod, Uri requestUri, object payload) BuildRequestData()
+        public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
         {
             Uri requestUri = BuildUri();
             object payload = BuildRequestPayload();

@@ -25,7 +25,7 @@ namespace PrilaNia.Engine.ExternalTasks.Requests
                 throw new ArgumentException("No result specified.", nameof(Result));
         }
 
-        public override (HttpMethod httpMethod, Uri requestUri, object payload) BuildRequestData()
+        public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
         {
             // A success goes to the finish endpoint and an error to the error endpoint. Any other
             // result type throws.

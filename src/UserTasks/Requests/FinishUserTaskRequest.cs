@@ -36,7 +36,7 @@ namespace PrilaNia.Engine.UserTasks.Requests
             }
         }
 
-        public override (HttpMethod Method, Uri RelativeUri, object Data) BuildRequestData()
+        public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
         {
             var relativeUri = BuildUri();
 

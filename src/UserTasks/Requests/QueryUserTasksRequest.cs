@@ -29,7 +29,7 @@ namespace PrilaNia.Engine.UserTasks.Requests
             return;
         }
 
-        public override (HttpMethod Method, Uri RelativeUri, object Data) BuildRequestData()
+        public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
         {
             var relativeUri = BuildUri();
 
