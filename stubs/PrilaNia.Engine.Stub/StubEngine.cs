@@ -10,7 +10,6 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
 namespace PrilaNia.Engine.Stub
@@ -25,6 +24,11 @@ namespace PrilaNia.Engine.Stub
     {
         private static readonly TimeSpan PollInterval = TimeSpan.FromMilliseconds(20);
 
+        private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions(JsonSerializerDefaults.Web)
+        {
+            DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull
+        };
+
         /// <summary>
         /// Starts the stand-in at the address, e.g. http://127.0.0.1:5000 (port 0 takes a free
         /// port; the app's Urls then tell which). The authority address defaults to its own.
@@ -34,7 +38,6 @@ namespace PrilaNia.Engine.Stub
             var builder = WebApplication.CreateBuilder();
             builder.WebHost.UseUrls(address);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
-            builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull);
             var app = builder.Build();
             var engine = new Engine();
 
@@ -71,7 +74,7 @@ namespace PrilaNia.Engine.Stub
                 AllowAnonymousRootAccess = true,
                 LoadedExtensions = Array.Empty<object>()
             });
-            api.MapGet("/authority", () => Results.Json(authorityAddress ?? app.Urls.First()));
+            api.MapGet("/authority", () => Json(authorityAddress ?? app.Urls.First()));
         }
 
         private static void MapProcessDefinitions(RouteGroupBuilder api, Engine engine)
@@ -97,17 +100,17 @@ namespace PrilaNia.Engine.Stub
                     engine.Definitions.RemoveAt(existing);
                 }
                 engine.Definitions.Add(definition);
-                return Results.Json(new { });
+                return Json(new { });
             }));
 
             api.MapGet("/process_definitions", (bool includeXml) => Locked(engine,
-                () => Results.Json(new { ProcessDefinitions = engine.Definitions.Select(d => Describe(d, includeXml)).ToList() })));
+                () => Json(new { ProcessDefinitions = engine.Definitions.Select(d => Describe(d, includeXml)).ToList() })));
 
             api.MapGet("/process_definitions/{id}", (string id, bool includeXml) => Locked(engine,
-                () => Found(engine.Definitions.FirstOrDefault(d => d.ProcessDefinitionId == id), "Process definition", id, d => Results.Json(Describe(d, includeXml)))));
+                () => Found(engine.Definitions.FirstOrDefault(d => d.ProcessDefinitionId == id), "Process definition", id, d => Json(Describe(d, includeXml)))));
 
             api.MapGet("/process_models/{id}/process_definition", (string id, bool includeXml) => Locked(engine,
-                () => Found(engine.FindModel(id), "Process model", id, m => Results.Json(Describe(m.Definition, includeXml)))));
+                () => Found(engine.FindModel(id), "Process model", id, m => Json(Describe(m.Definition, includeXml)))));
 
             api.MapPost("/process_models/{id}/start", async (string id, StartBody body, HttpContext context) =>
             {
@@ -133,12 +136,12 @@ namespace PrilaNia.Engine.Stub
                 }
                 if (body.ReturnOption != 2)
                 {
-                    return Results.Json(new { instance.ProcessInstanceId, instance.CorrelationId });
+                    return Json(new { instance.ProcessInstanceId, instance.CorrelationId });
                 }
 
                 // Answers once the instance has ended, or never, if the caller gives up first.
                 await WaitUntilAsync(engine, () => instance.HasEnded, Timeout.InfiniteTimeSpan, context.RequestAborted);
-                return Locked(engine, () => Results.Json(new { instance.ProcessInstanceId, instance.CorrelationId, instance.EndEventId, TokenPayload = instance.EndToken }));
+                return Locked(engine, () => Json(new { instance.ProcessInstanceId, instance.CorrelationId, instance.EndEventId, TokenPayload = instance.EndToken }));
             });
         }
 
@@ -162,7 +165,7 @@ namespace PrilaNia.Engine.Stub
                     && KeepsTime(query, "updated", i.UpdatedAt)
                     && KeepsTime(query, "finished", i.FinishedAt));
                 var (page, totalCount) = Page(matches, query);
-                return Results.Json(new { ProcessInstances = page, TotalCount = totalCount });
+                return Json(new { ProcessInstances = page, TotalCount = totalCount });
             }));
 
             api.MapPut("/process_instances/{id}/terminate", (string id, HttpContext context) => Locked(engine,
@@ -173,7 +176,7 @@ namespace PrilaNia.Engine.Stub
                         return Results.Conflict($"Process instance '{id}' has already ended.");
                     }
                     engine.Terminate(instance, UserOf(context));
-                    return Results.Json(new { });
+                    return Json(new { });
                 })));
 
             api.MapGet("/flow_node_instances", (HttpContext context) => Locked(engine, () =>
@@ -188,7 +191,7 @@ namespace PrilaNia.Engine.Stub
                     && Keeps(query, "processModelId", f.ProcessModelId)
                     && Keeps(query, "correlationId", f.CorrelationId));
                 var (page, totalCount) = Page(matches, query);
-                return Results.Json(new { FlowNodeInstances = page, TotalCount = totalCount });
+                return Json(new { FlowNodeInstances = page, TotalCount = totalCount });
             }));
 
             api.MapPut("/user_tasks/{id}/finish", (string id, JsonElement result) => Locked(engine,
@@ -199,7 +202,7 @@ namespace PrilaNia.Engine.Stub
                         return Results.Conflict($"User task '{id}' is {userTask.State}, not suspended.");
                     }
                     engine.Resume(userTask, result);
-                    return Results.Json(new { });
+                    return Json(new { });
                 })));
         }
 
@@ -209,13 +212,13 @@ namespace PrilaNia.Engine.Stub
             {
                 var query = ParseQuery(context);
                 engine.Trigger("messageEvent", name, payload, query.GetValueOrDefault("process_instance_id")?[0], query.GetValueOrDefault("custom_correlation_id")?[0]);
-                return Results.Json(new { });
+                return Json(new { });
             }));
 
             api.MapPost("/signals/{name}/trigger", (string name, JsonElement payload, HttpContext context) => Locked(engine, () =>
             {
                 engine.Trigger("signalEvent", name, payload, null, ParseQuery(context).GetValueOrDefault("custom_correlation_id")?[0]);
-                return Results.Json(new { });
+                return Json(new { });
             }));
         }
 
@@ -225,6 +228,14 @@ namespace PrilaNia.Engine.Stub
             {
                 return handle();
             }
+        }
+
+        /// <summary>
+        /// Writes the answer at once, so that it is read while the caller still holds the lock.
+        /// </summary>
+        private static IResult Json(object value)
+        {
+            return Results.Text(JsonSerializer.Serialize(value, JsonOptions), "application/json");
         }
 
         private static IResult Found<T>(T item, string kind, string id, Func<T, IResult> handle)
