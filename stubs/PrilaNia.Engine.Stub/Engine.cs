@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Text.RegularExpressions;
 
 namespace PrilaNia.Engine.Stub
 {
@@ -17,6 +18,7 @@ namespace PrilaNia.Engine.Stub
         public List<Definition> Definitions { get; } = new List<Definition>();
         public List<Instance> Instances { get; } = new List<Instance>();
         public List<FlowNodeInstance> FlowNodeInstances { get; } = new List<FlowNodeInstance>();
+        public List<ExternalTask> ExternalTasks { get; } = new List<ExternalTask>();
 
         public Model FindModel(string processModelId)
         {
@@ -76,6 +78,47 @@ namespace PrilaNia.Engine.Stub
         }
 
         /// <summary>
+        /// Locks up to max open tasks of the topic that no other worker holds a running lock on and
+        /// whose payload matches the filter.
+        /// </summary>
+        public List<ExternalTask> Lock(string workerId, string topic, int max, TimeSpan lockDuration, Regex payloadFilter)
+        {
+            var now = DateTime.UtcNow;
+            var tasks = ExternalTasks.Where(t => t.Topic == topic
+                    && t.IsOpen
+                    && (t.LockExpirationTime == null || t.LockExpirationTime <= now)
+                    && (payloadFilter == null || payloadFilter.IsMatch(t.Payload?.GetRawText() ?? "null")))
+                .Take(max)
+                .ToList();
+            foreach (var task in tasks)
+            {
+                task.WorkerId = workerId;
+                task.LockExpirationTime = now + lockDuration;
+            }
+            return tasks;
+        }
+
+        public void Fail(ExternalTask task, string errorCode, string errorMessage)
+        {
+            var instance = task.FlowNodeInstance.Instance;
+            task.FlowNodeInstance.State = "error";
+            instance.State = "error";
+            instance.Error = new { Code = errorCode, Message = errorMessage };
+            instance.UpdatedAt = DateTimeOffset.UtcNow;
+        }
+
+        /// <summary>
+        /// Runs an instance in state error again from the node that failed.
+        /// </summary>
+        public void Retry(Instance instance)
+        {
+            var failed = FlowNodeInstances.Last(f => f.Instance == instance && f.State == "error");
+            instance.State = "running";
+            instance.Error = null;
+            Enter(instance, failed.Node, failed.Tokens[0].Payload);
+        }
+
+        /// <summary>
         /// Moves on every instance waiting at a catch event of this kind and name, with the payload
         /// as its token.
         /// </summary>
@@ -110,6 +153,13 @@ namespace PrilaNia.Engine.Stub
                 || (node.EventName != null && node.FlowNodeType is "bpmn:IntermediateCatchEvent" or "bpmn:ReceiveTask"))
             {
                 flowNodeInstance.State = "suspended";
+                return;
+            }
+
+            // A service task with a topic stays running until a worker finishes its external task.
+            if (node.Topic != null && node.FlowNodeType == "bpmn:ServiceTask")
+            {
+                ExternalTasks.Add(new ExternalTask { Id = NewId(), FlowNodeInstance = flowNodeInstance, Payload = token, CreatedAt = DateTimeOffset.UtcNow });
                 return;
             }
 
@@ -173,6 +223,32 @@ namespace PrilaNia.Engine.Stub
 
         [JsonIgnore] public Node Node { get; init; }
         [JsonIgnore] public Instance Instance { get; init; }
+    }
+
+    /// <summary>
+    /// An external task, in the JSON names of the library's ExternalTask.
+    /// </summary>
+    internal sealed class ExternalTask
+    {
+        public string Id { get; init; }
+        public string WorkerId { get; set; }
+        public string Topic => FlowNodeInstance.Node.Topic;
+        public string FlowNodeInstanceId => FlowNodeInstance.FlowNodeInstanceId;
+        public string CorrelationId => FlowNodeInstance.CorrelationId;
+        public string ProcessModelId => FlowNodeInstance.ProcessModelId;
+        public string ProcessInstanceId => FlowNodeInstance.ProcessInstanceId;
+        public string OwnerId => FlowNodeInstance.Instance.OwnerId;
+        public JsonElement? Payload { get; init; }
+        public DateTime? LockExpirationTime { get; set; }
+        public DateTimeOffset CreatedAt { get; init; }
+
+        [JsonIgnore] public FlowNodeInstance FlowNodeInstance { get; init; }
+
+        /// <summary>
+        /// A task is open while its flow node instance runs: finishing, failing or terminating
+        /// ends it.
+        /// </summary>
+        [JsonIgnore] public bool IsOpen => FlowNodeInstance.State == "running";
     }
 
     internal sealed record Token(string Type, DateTimeOffset CreatedAt, JsonElement? Payload);

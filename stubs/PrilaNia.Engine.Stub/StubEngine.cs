@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -56,6 +57,7 @@ namespace PrilaNia.Engine.Stub
             MapProcessDefinitions(api, engine);
             MapProcessInstances(api, engine);
             MapEvents(api, engine);
+            MapExternalTasks(api, engine);
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;
@@ -179,6 +181,17 @@ namespace PrilaNia.Engine.Stub
                     return Json(new { });
                 })));
 
+            api.MapPut("/process_instances/{id}/retry", (string id) => Locked(engine,
+                () => Found(engine.Instances.FirstOrDefault(i => i.ProcessInstanceId == id), "Process instance", id, instance =>
+                {
+                    if (instance.State != "error")
+                    {
+                        return Results.Conflict($"Process instance '{id}' is {instance.State}, not in error.");
+                    }
+                    engine.Retry(instance);
+                    return Json(new { });
+                })));
+
             api.MapGet("/flow_node_instances", (HttpContext context) => Locked(engine, () =>
             {
                 var query = ParseQuery(context);
@@ -220,6 +233,63 @@ namespace PrilaNia.Engine.Stub
                 engine.Trigger("signalEvent", name, payload, null, ParseQuery(context).GetValueOrDefault("custom_correlation_id")?[0]);
                 return Json(new { });
             }));
+        }
+
+        private static void MapExternalTasks(RouteGroupBuilder api, Engine engine)
+        {
+            api.MapPost("/external_tasks/fetch_and_lock", async (FetchAndLockBody body, HttpContext context) =>
+            {
+                Regex payloadFilter;
+                try
+                {
+                    payloadFilter = body.filter_payload_to == null ? null : new Regex(body.filter_payload_to);
+                }
+                catch (ArgumentException e)
+                {
+                    return Results.BadRequest(e.Message);
+                }
+
+                // Waits for a task up to the long polling timeout, then answers an empty list.
+                List<ExternalTask> locked = null;
+                await WaitUntilAsync(engine,
+                    () => (locked = engine.Lock(body.worker_id, body.topic_name, body.max_tasks, TimeSpan.FromMilliseconds(body.lock_duration), payloadFilter)).Count > 0,
+                    TimeSpan.FromMilliseconds(body.long_polling_timout),
+                    context.RequestAborted);
+                return Locked(engine, () => Json(locked));
+            });
+
+            api.MapPut("/external_tasks/{id}/extend_lock", (string id, ExtendLockBody body) => Locked(engine,
+                () => Held(engine, id, body.worker_id, task =>
+                {
+                    task.LockExpirationTime = DateTime.UtcNow + TimeSpan.FromMilliseconds(body.new_duration);
+                    return Json(new { });
+                })));
+
+            api.MapPut("/external_tasks/{id}/finish", (string id, FinishBody body) => Locked(engine,
+                () => Held(engine, id, body.worker_id, task =>
+                {
+                    engine.Resume(task.FlowNodeInstance, body.variables);
+                    return Json(new { });
+                })));
+
+            api.MapPut("/external_tasks/{id}/error", (string id, ErrorBody body) => Locked(engine,
+                () => Held(engine, id, body.worker_id, task =>
+                {
+                    engine.Fail(task, body.error?.ErrorCode, body.error?.ErrorMessage);
+                    return Json(new { });
+                })));
+        }
+
+        /// <summary>
+        /// Hands on an open external task that the worker holds; another worker's task or an ended
+        /// one is a conflict.
+        /// </summary>
+        private static IResult Held(Engine engine, string id, string workerId, Func<ExternalTask, IResult> handle)
+        {
+            return Found(engine.ExternalTasks.FirstOrDefault(t => t.Id == id), "External task", id, task =>
+                !task.IsOpen ? Results.Conflict($"External task '{id}' has ended.")
+                : task.WorkerId != workerId ? Results.Conflict($"External task '{id}' is locked by another worker.")
+                : handle(task));
         }
 
         private static IResult Locked(Engine engine, Func<IResult> handle)
@@ -328,6 +398,17 @@ namespace PrilaNia.Engine.Stub
         }
 
         private sealed record DeployBody(string Xml, bool OverwriteExisting);
+
+        // The external task bodies are named as the library sends them.
+        private sealed record FetchAndLockBody(string worker_id, string topic_name, int max_tasks, int long_polling_timout, int lock_duration, string filter_payload_to);
+
+        private sealed record ExtendLockBody(string worker_id, int new_duration);
+
+        private sealed record FinishBody(string worker_id, JsonElement? variables);
+
+        private sealed record ErrorBody(string worker_id, ErrorDetails error);
+
+        private sealed record ErrorDetails(string ErrorCode, string ErrorMessage);
 
         private sealed record StartBody(string StartEventId, int ReturnOption, string CorrelationId, JsonElement? InitialToken);
     }
