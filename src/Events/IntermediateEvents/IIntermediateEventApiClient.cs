@@ -5,6 +5,6 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
 {
     interface IIntermediateEventApiClient
     {
-        Task<IntermediateEvent> GetIntermediateEvent();
+        Task<IntermediateEvent> GetIntermediateEvent(System.Threading.CancellationToken cancellationToken = default);
     }
 }

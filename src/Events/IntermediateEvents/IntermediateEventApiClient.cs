@@ -19,9 +19,9 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
             this.identityAccessor = identityAccessor;
         }
 
-        public async Task<IntermediateEvent> GetIntermediateEvent()
+        public async Task<IntermediateEvent> GetIntermediateEvent(System.Threading.CancellationToken cancellationToken = default)
         {
-            var request = new IntermediateThrowEventTriggeredRequest();
+            var request = new IntermediateThrowEventTriggeredRequest { StopToken = cancellationToken };
 
             // The identity is read on every call, so a change in the accessor takes effect on the
             // next poll.

@@ -49,9 +49,8 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
                                 dispatcher,
                                 intermediateEventQueue);
 
-                            // The next methods can't be awaited, since they are intended for infinite loops.
-                            _ = intermediateEventProvider.StartFetchingAsync();
-                            _ = dispatcher.StartConsumingAsync();
+                            // The worker runs the provider's and the dispatcher's loops until it is stopped;
+                            // it can't be awaited, since they are intended for infinite loops.
                             _ = worker.StartAsync();
 
                             return worker;

@@ -32,7 +32,7 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
                 {
                     try
                     {
-                        var intermediateEvent = await apiClient.GetIntermediateEvent();
+                        var intermediateEvent = await apiClient.GetIntermediateEvent(cancellationToken);
                         // EnqueueAsync waits for a free lease, so fetching pauses while capacity
                         // is used up.
                         await intermediateEventQueue.EnqueueAsync(intermediateEvent, cancellationToken);
