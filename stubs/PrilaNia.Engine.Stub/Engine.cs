@@ -19,6 +19,7 @@ namespace PrilaNia.Engine.Stub
         public List<Instance> Instances { get; } = new List<Instance>();
         public List<FlowNodeInstance> FlowNodeInstances { get; } = new List<FlowNodeInstance>();
         public List<ExternalTask> ExternalTasks { get; } = new List<ExternalTask>();
+        public Queue<object> Notifications { get; } = new Queue<object>();
 
         public Model FindModel(string processModelId)
         {
@@ -161,6 +162,28 @@ namespace PrilaNia.Engine.Stub
             {
                 ExternalTasks.Add(new ExternalTask { Id = NewId(), FlowNodeInstance = flowNodeInstance, Payload = token, CreatedAt = DateTimeOffset.UtcNow });
                 return;
+            }
+
+            // A message or signal throw event is handed out as a notification and moves on the
+            // instances that wait for it, as the trigger routes do.
+            if (node.EventName != null && node.FlowNodeType == "bpmn:IntermediateThrowEvent")
+            {
+                Notifications.Enqueue(new
+                {
+                    node.EventType,
+                    node.EventName,
+                    instance.CorrelationId,
+                    instance.ProcessDefinitionId,
+                    instance.ProcessModelId,
+                    instance.ProcessModelName,
+                    instance.ProcessInstanceId,
+                    FlowNodeId = node.Id,
+                    FlowNodeName = node.Name,
+                    flowNodeInstance.FlowNodeInstanceId,
+                    instance.OwnerId,
+                    CurrentToken = token
+                });
+                Trigger(node.EventType, node.EventName, token, null, null);
             }
 
             Resume(flowNodeInstance, token);

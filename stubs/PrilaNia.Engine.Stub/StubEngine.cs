@@ -59,6 +59,14 @@ namespace PrilaNia.Engine.Stub
             MapEvents(api, engine);
             MapExternalTasks(api, engine);
 
+            // Answers the next notification not yet handed out, as soon as there is one.
+            api.MapGet("/notifications/long_polling/intermediate_throw_event_triggered", async (HttpContext context) =>
+            {
+                object notification = null;
+                await WaitUntilAsync(engine, () => engine.Notifications.TryDequeue(out notification), Timeout.InfiniteTimeSpan, context.RequestAborted);
+                return Locked(engine, () => Json(notification));
+            });
+
             app.StartAsync().GetAwaiter().GetResult();
             return app;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using PrilaNia.Engine.Stub;
@@ -19,7 +20,8 @@ namespace PrilaNia.Engine.Tests
 
         public void Dispose()
         {
-            engine.StopAsync().GetAwaiter().GetResult();
+            // Long polls that clients left open are cut off after a second.
+            engine.StopAsync(new CancellationTokenSource(TimeSpan.FromSeconds(1)).Token).GetAwaiter().GetResult();
         }
 
         /// <summary>
