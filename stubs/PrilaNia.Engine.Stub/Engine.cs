@@ -131,7 +131,9 @@ namespace PrilaNia.Engine.Stub
                     && (processInstanceId == null || f.ProcessInstanceId == processInstanceId)
                     && (correlationId == null || f.CorrelationId == correlationId))
                 .ToList();
-            foreach (var flowNodeInstance in waiting)
+            // A throw event on the way may trigger the same name again and move some of them on
+            // first, so each is looked at again before it is resumed.
+            foreach (var flowNodeInstance in waiting.Where(f => f.State == "suspended"))
             {
                 Resume(flowNodeInstance, payload);
             }
