@@ -70,5 +70,27 @@ namespace PrilaNia.Engine.Tests
                 await allReceived.Task.WaitAsync(TimeSpan.FromSeconds(10));
             }
         }
+
+        [Fact]
+        public async Task HandlerSubscribingDuringDispatchLetsTheNextHandlerRunAndEveryClientDisposes()
+        {
+            var name = Guid.NewGuid().ToString("N");
+            var messageModel = await engine.DeployAsync($"<bpmn:message id=\"m\" name=\"{name}\"/>", "<bpmn:startEvent id=\"start\"/>",
+                "<bpmn:intermediateThrowEvent id=\"throw\"><bpmn:messageEventDefinition messageRef=\"m\"/></bpmn:intermediateThrowEvent>", "<bpmn:endEvent id=\"end\"/>");
+            var nextHandlerSeen = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            var first = ClientFactory.CreateIntermediateEventClient(engine.Address);
+            var second = ClientFactory.CreateIntermediateEventClient(engine.Address);
+
+            first.SubscribeToMessageIntermediateThrowEvent(name, s => s.UseHandlerMethod((object input, IntermediateEvent e) =>
+            {
+                second.SubscribeToMessageIntermediateThrowEvent(name, t => t.UseHandlerMethod((object later, IntermediateEvent laterEvent) => { }));
+            }));
+            first.SubscribeToMessageIntermediateThrowEvent(name, s => s.UseHandlerMethod((object input, IntermediateEvent e) => nextHandlerSeen.TrySetResult()));
+            await ClientFactory.CreateProcessDefinitionsClient(engine.Address).StartProcessInstanceAsync(messageModel);
+            await nextHandlerSeen.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            first.Dispose();
+            second.Dispose();
+        }
     }
 }

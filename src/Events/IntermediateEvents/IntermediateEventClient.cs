@@ -61,11 +61,12 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
 
         /// <summary>
         /// Dispose resets the shared static state for every instance, not just this one, and blocks
-        /// until the worker has been created.
+        /// until the worker has been created; once another instance has reset it, there is nothing
+        /// left to stop.
         /// </summary>
         public void Dispose()
         {
-            workerTask.GetAwaiter().GetResult().Stop();
+            workerTask?.GetAwaiter().GetResult().Stop();
 
             workerTask = null;
             dispatcher = null;

@@ -67,16 +67,21 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
                 {
                     logger.LogInformation("Dispatching intermediate event '{eventName}'...", intermediateEvent.EventName);
 
-                    // Handlers are read here without the lock used by Register.
-                    if (!consumers.ContainsKey(intermediateEvent.EventName))
+                    // Handlers are read under the lock used by Register and copied, so a
+                    // registration during dispatch doesn't change the list being run through.
+                    IIntermediateEventWorkerProxy[] eventCoordinators;
+                    lock (LockRoot)
                     {
-                        logger.LogDebug("No handler for intermediate event '{eventName}' available.",
-                            intermediateEvent.EventName);
+                        if (!consumers.ContainsKey(intermediateEvent.EventName))
+                        {
+                            logger.LogDebug("No handler for intermediate event '{eventName}' available.",
+                                intermediateEvent.EventName);
 
-                        return;
+                            return;
+                        }
+
+                        eventCoordinators = consumers[intermediateEvent.EventName].ToArray();
                     }
-
-                    var eventCoordinators = consumers[intermediateEvent.EventName];
 
                     // Handlers run one after another; an exception stops the handlers that follow
                     // for this event.
