@@ -261,7 +261,7 @@ namespace PrilaNia.Engine.Stub
                 List<ExternalTask> locked = null;
                 await WaitUntilAsync(engine,
                     () => (locked = engine.Lock(body.worker_id, body.topic_name, body.max_tasks, TimeSpan.FromMilliseconds(body.lock_duration), payloadFilter)).Count > 0,
-                    TimeSpan.FromMilliseconds(body.long_polling_timout),
+                    TimeSpan.FromMilliseconds(body.long_polling_timeout),
                     context.RequestAborted);
                 return Locked(engine, () => Json(locked));
             });
@@ -408,7 +408,7 @@ namespace PrilaNia.Engine.Stub
         private sealed record DeployBody(string Xml, bool OverwriteExisting);
 
         // The external task bodies are named as the library sends them.
-        private sealed record FetchAndLockBody(string worker_id, string topic_name, int max_tasks, int long_polling_timout, int lock_duration, string filter_payload_to);
+        private sealed record FetchAndLockBody(string worker_id, string topic_name, int max_tasks, int long_polling_timeout, int lock_duration, string filter_payload_to);
 
         private sealed record ExtendLockBody(string worker_id, int new_duration);
 

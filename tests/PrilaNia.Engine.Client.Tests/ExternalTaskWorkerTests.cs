@@ -122,6 +122,20 @@ namespace PrilaNia.Engine.Tests
         }
 
         [Fact]
+        public async Task FetchAndLockWaitsForATaskUpToTheLongPollingTimeout()
+        {
+            var processModelId = await DeployServiceTaskAsync();
+            var fetching = ClientFactory.CreateExternalTaskApiClient(engine.Address).FetchAndLockAsync(
+                "long-polling-worker", new ExternalTaskSpecification().WithTopic(topic), 1, TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(5));
+
+            await Task.Delay(500);
+            var started = await definitions.StartProcessInstanceAsync(processModelId);
+
+            var locked = Assert.Single(await fetching.WaitAsync(TimeSpan.FromSeconds(10)));
+            Assert.Equal(started.ProcessInstanceId, locked.ProcessInstanceId);
+        }
+
+        [Fact]
         public async Task BatchModeFetchesTheNextBatchOnlyWhenTheWholeBatchIsDone()
         {
             var processModelId = await DeployServiceTaskAsync();

@@ -70,7 +70,7 @@ namespace PrilaNia.Engine.ExternalTasks.Requests
                 worker_id = WorkerId,
                 topic_name = TopicName,
                 max_tasks = MaxTasks,
-                long_polling_timout = (int) LongPollingTimeout.TotalMilliseconds,
+                long_polling_timeout = (int) LongPollingTimeout.TotalMilliseconds,
                 lock_duration = (int) LockDuration.TotalMilliseconds,
                 filter_payload_to = PayloadFilter
             };
