@@ -20,8 +20,8 @@ namespace PrilaNia.Engine.UserTasks
         /// </summary>
         private CancellationTokenSource? stopSignal;
         /// <summary>
-        /// Holds 1 while running and 0 otherwise. It is an int so that Interlocked can change it
-        /// atomically.
+        /// Holds 0 before the start, 1 while running and 2 once the run has ended. It is an int so
+        /// that Interlocked can change it atomically.
         /// </summary>
         private int isActive;
 
@@ -35,13 +35,13 @@ namespace PrilaNia.Engine.UserTasks
         }
 
         /// <inheritdoc />
-        public bool IsActive => isActive != 0;
+        public bool IsActive => isActive == 1;
 
         /// <inheritdoc />
         public Task RunAsync(CancellationToken cancellationToken = default)
         {
-            // Atomically switches the flag from 0 to 1, so a second concurrent start throws
-            // instead of starting another worker.
+            // Atomically switches the flag from 0 to 1, so a second start, during or after the
+            // run, throws instead of starting another worker.
             if (Interlocked.CompareExchange(ref isActive, 1, 0) != 0)
             {
                 throw new InvalidOperationException("Subscription already started.");
@@ -50,22 +50,28 @@ namespace PrilaNia.Engine.UserTasks
             // Linking to the caller's token means that cancelling either the caller's token or
             // this source ends the loop.
             stopSignal = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
-            workerTask = DoRunAsync(cancellationToken);
+            workerTask = DoRunAsync(stopSignal.Token);
 
             return workerTask;
         }
 
         /// <summary>
         /// Must only be called after RunAsync, because it relies on stopSignal and workerTask being
-        /// set. It blocks until the worker loop has finished.
+        /// set. It blocks until the worker loop has finished, and rethrows what ended a faulted
+        /// loop after the stop source has been disposed.
         /// </summary>
         public void Dispose()
         {
             stopSignal!.Cancel();
-            workerTask!.Wait();
-
-            stopSignal.Dispose();
-            stopSignal = null;
+            try
+            {
+                workerTask!.Wait();
+            }
+            finally
+            {
+                stopSignal.Dispose();
+                stopSignal = null;
+            }
         }
 
         /// <summary>
@@ -89,8 +95,8 @@ namespace PrilaNia.Engine.UserTasks
                         break;
                     }
 
-                    // Waiting on the caller's token makes caller cancellation interrupt the delay
-                    // immediately.
+                    // Waiting on the linked token makes Dispose or caller cancellation interrupt
+                    // the delay immediately.
                     await Task.Delay(subscriptionSettings.FetchInterval, cancellationToken);
                 }
             }
@@ -100,9 +106,9 @@ namespace PrilaNia.Engine.UserTasks
             }
             finally
             {
-                // Resets the flag in every outcome, including errors, so IsActive reports false
-                // once the worker has ended.
-                Interlocked.Exchange(ref isActive, 0);
+                // Marks the run as ended in every outcome, including errors, so IsActive reports
+                // false once the worker has ended and the subscription can't be started again.
+                Interlocked.Exchange(ref isActive, 2);
             }
         }
     }

@@ -197,6 +197,20 @@ namespace PrilaNia.Engine.Tests
         }
 
         [Fact]
+        public async Task DisposingASubscriptionStopsItsWaitAtOnce()
+        {
+            var polled = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            var subscription = ClientFactory.CreateUserTaskClient(engine.Address).SubscribeForPendingUserTask(
+                found => polled.TrySetResult(), new SubscriptionSettings { FetchInterval = TimeSpan.FromSeconds(30) });
+            await polled.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+            var disposing = Task.Run(subscription.Dispose);
+
+            await disposing.WaitAsync(TimeSpan.FromSeconds(5));
+            Assert.False(subscription.IsActive);
+        }
+
+        [Fact]
         public async Task MessagesAndSignalsMoveWaitingInstancesOn()
         {
             var name = Guid.NewGuid().ToString("N");
