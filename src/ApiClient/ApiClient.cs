@@ -30,8 +30,8 @@ public sealed class ApiClient : IApiClient
         var requestMessage = BuildRequestMessage(identity, httpMethod, uri, payload);
 
         // ResponseHeadersRead returns once headers arrive; the body is read later in
-        // HandleResponseAsync.
-        var responseMessage = await httpClient.SendAsync(
+        // HandleResponseAsync. The response is disposed here too when that throws.
+        using var responseMessage = await httpClient.SendAsync(
             requestMessage,
             HttpCompletionOption.ResponseHeadersRead,
             request.StopToken);

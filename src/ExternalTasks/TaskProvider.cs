@@ -113,8 +113,9 @@ namespace PrilaNia.Engine.ExternalTasks
                         // again after the next successful cycle.
                         var delay = backOff.GetNextDelay();
                         logger.LogDebug("Retrying after about {delay}s for topic '{externalTaskTopic}'. (CallId: {callId})", (int)delay.TotalSeconds, taskSpecification.Topic, callId);
-                        // This delay takes no token, so a stop request waits until it has run out.
-                        await Task.Delay(delay);
+                        // The stop token ends the delay, so a stop request doesn't wait for it to
+                        // run out.
+                        await Task.Delay(delay, stopFetching);
                     }
                 }
             }

@@ -29,11 +29,12 @@ namespace PrilaNia.Engine.ExternalTasks
             });
 
             // A channel containing a constant predefined number of default values.
-            // Available entries are represented as channel items.
+            // Available entries are represented as channel items. Handlers that finish at the
+            // same time give their leases back concurrently, so there are several writers.
             availableLeases = Channel.CreateBounded<int>(new BoundedChannelOptions(maximumHandlerCount)
             {
                 SingleReader = true,
-                SingleWriter = true,
+                SingleWriter = false,
                 FullMode = BoundedChannelFullMode.Wait
             });
 

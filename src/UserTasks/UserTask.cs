@@ -62,7 +62,7 @@ namespace PrilaNia.Engine.UserTasks
         /// Contains token payload which was stored when this user task was entered.
         /// </summary>
         [Obsolete("Please use 'Tokens[TokenType.OnEnter]?.Payload' instead.")]
-        public IPayloadAccessor? Payload => Tokens[TokenType.OnEnter]?.Payload;
+        public IPayloadAccessor? Payload => Tokens?[TokenType.OnEnter]?.Payload;
 
         /// <summary>
         /// Contains token payload which was stored during different token events.

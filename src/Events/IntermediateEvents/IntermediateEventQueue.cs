@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Threading.Channels;
 using System.Threading.Tasks;
@@ -81,12 +82,13 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
         {
             Events.IntermediateEvents.IntermediateEvent intermediateEvent = null;
 
-            // Ends on cancellation with a null event while still changing the counters below.
+            // Ends on cancellation by throwing, as the read does, so the counters below change
+            // only for an event that was taken.
             while (intermediateEvent == null)
             {
                 if (stopWorking.IsCancellationRequested)
                 {
-                    break;
+                    throw new OperationCanceledException(stopWorking);
                 }
 
                 intermediateEvent = await queued.Reader.ReadAsync(stopWorking);
