@@ -30,7 +30,7 @@ public sealed class ApiClient : IApiClient
         var requestMessage = BuildRequestMessage(identity, httpMethod, uri, payload);
 
         // ResponseHeadersRead returns once headers arrive; the body is read later in
-        // HandleResponseAsync. The response is disposed here too when that throws.
+        // HandleResponseAsync. The response is disposed here, on every path.
         using var responseMessage = await httpClient.SendAsync(
             requestMessage,
             HttpCompletionOption.ResponseHeadersRead,
@@ -101,8 +101,6 @@ public sealed class ApiClient : IApiClient
         {
             responseBody = await apiRequestSerializer.DeserializeResponseBody<TResponse>(stream);
         }
-
-        response.Dispose();
 
         return responseBody;
     }
