@@ -23,13 +23,13 @@ namespace PrilaNia.Engine.ApiClient
 
         public override void Write(Utf8JsonWriter writer, Exception value, JsonSerializerOptions options)
         {
-            var public_instance_properties = value.GetType()
+            var publicInstanceProperties = value.GetType()
                 .GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(p => p.CanRead)
                 .Where(p => p.DeclaringType != typeof(Exception));
 
             var errorDetails = new Dictionary<string, object>();
-            foreach (var prop in public_instance_properties)
+            foreach (var prop in publicInstanceProperties)
             {
                 // Uses the dictionary key policy if one is set; ApiRequestSerializer sets none, so
                 // the names stay in Pascal case.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using Res = System.ValueTuple<System.Net.Http.HttpMethod, System.Uri, object>;
 
 namespace PrilaNia.Engine.ProcessInstances.Requests
 {
@@ -33,7 +32,7 @@ namespace PrilaNia.Engine.ProcessInstances.Requests
         {
         }
 
-        public override Res BuildRequestData()
+        public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
         {
             var uri = BuildUri();
             return (HttpMethod.Get, uri, NoPayload.Instance);

@@ -1,7 +1,6 @@
 using PrilaNia.Engine.ApiClient;
 using System;
 using System.Net.Http;
-using Res = System.ValueTuple<System.Net.Http.HttpMethod, System.Uri, object>;
 
 namespace PrilaNia.Engine.ProcessInstances.Requests
 {
@@ -28,7 +27,7 @@ namespace PrilaNia.Engine.ProcessInstances.Requests
             }
         }
 
-        public override Res BuildRequestData()
+        public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
         {
             // The id is concatenated without escaping, so it must already be valid inside a URI
             // path segment.

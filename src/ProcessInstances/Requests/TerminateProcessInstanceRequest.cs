@@ -1,7 +1,6 @@
 using PrilaNia.Engine.ApiClient;
 using System;
 using System.Net.Http;
-using Res = System.ValueTuple<System.Net.Http.HttpMethod, System.Uri, object>;
 
 namespace PrilaNia.Engine.ProcessInstances.Requests
 {
@@ -25,7 +24,7 @@ namespace PrilaNia.Engine.ProcessInstances.Requests
 			}
 		}
 
-		public override Res BuildRequestData()
+		public override (HttpMethod Method, Uri Uri, object Payload) BuildRequestData()
 		{
 			// The id is put into the path unescaped, as with retry.
 			var uri = new Uri(Constants.ProcessInstancesBaseUri + "/" + ProcessInstanceId + "/terminate", UriKind.Relative);
