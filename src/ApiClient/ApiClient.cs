@@ -63,7 +63,7 @@ public sealed class ApiClient : IApiClient
         };
 
         // NoPayload.Instance marks a request without a body, so no content is attached.
-        if (payload is not null && payload != (object)NoPayload.Instance)
+        if (payload is not null && payload != NoPayload.Instance)
         {
             var json = apiRequestSerializer.SerializeRequestBody<object>(payload);
             requestMessage.Content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");

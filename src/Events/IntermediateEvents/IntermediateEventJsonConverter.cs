@@ -25,7 +25,7 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
             // does not come back into this converter.
             return eventType switch
             {
-                "signalEvent" => (IntermediateEvent)JsonSerializer.Deserialize<Signal>(rawElement, options),
+                "signalEvent" => JsonSerializer.Deserialize<Signal>(rawElement, options),
                 "messageEvent" => JsonSerializer.Deserialize<Message>(rawElement, options),
                 _ => throw new System.NotSupportedException($"Event type `{ eventType }` is not supported.")
             };
