@@ -45,8 +45,7 @@ namespace PrilaNia.Engine.ProcessDefinitions
             };
 
             var identity = identityAccessor.Identity;
-            var response = await apiClient.SendAsync(identity, request).ConfigureAwait(false);
-            return response;
+            return await apiClient.SendAsync(identity, request).ConfigureAwait(false);
         }
 
         public async Task<ProcessDefinition> GetProcessDefinitionByIdAsync(string processDefinitionId, CancellationToken cancellationToken = default, bool includeXml = false)
@@ -57,8 +56,7 @@ namespace PrilaNia.Engine.ProcessDefinitions
             };
 
             var identity = identityAccessor.Identity;
-            var response = await apiClient.SendAsync(identity, request).ConfigureAwait(false);
-            return response;
+            return await apiClient.SendAsync(identity, request).ConfigureAwait(false);
         }
 
         public async Task UploadProcessDefinitionAsync(string xml, bool overwriteExisting, CancellationToken cancellationToken = default)
@@ -86,8 +84,7 @@ namespace PrilaNia.Engine.ProcessDefinitions
             };
 
             var identity = identityAccessor.Identity;
-            var response = await apiClient.SendAsync(identity, request).ConfigureAwait(false);
-            return response;
+            return await apiClient.SendAsync(identity, request).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -102,8 +99,7 @@ namespace PrilaNia.Engine.ProcessDefinitions
             };
 
             var identity = identityAccessor.Identity;
-            var response = await apiClient.SendAsync(identity, request).ConfigureAwait(false);
-            return response;
+            return await apiClient.SendAsync(identity, request).ConfigureAwait(false);
         }
     }
 }

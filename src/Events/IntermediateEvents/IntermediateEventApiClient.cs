@@ -25,9 +25,7 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
 
             // The identity is read on every call, so a change in the accessor takes effect on the
             // next poll.
-            var result = await apiClient.SendAsync<IntermediateEvent>(identityAccessor.Identity, request);
-
-            return result;
+            return await apiClient.SendAsync<IntermediateEvent>(identityAccessor.Identity, request);
         }
     }
 }

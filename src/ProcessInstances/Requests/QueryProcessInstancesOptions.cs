@@ -30,38 +30,32 @@ namespace PrilaNia.Engine.ProcessInstances.Requests
 
         public void FilterByProcessInstanceId(string processInstanceId)
         {
-            var criterium = new ViaProcessInstanceIdCriterium(processInstanceId);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaProcessInstanceIdCriterium(processInstanceId));
         }
 
         public void FilterByCorrelationId(string correlationId)
         {
-            var criterium = new ViaCorrelationIdCriterium(correlationId);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaCorrelationIdCriterium(correlationId));
         }
 
         public void FilterByProcessDefinitionId(string processDefinitionId)
         {
-            var criterium = new ViaProcessDefinitionIdCriterium(processDefinitionId);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaProcessDefinitionIdCriterium(processDefinitionId));
         }
 
         public void FilterByProcessModelId(string processModelId)
         {
-            var criterium = new ViaProcessModelIdCriterium(processModelId);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaProcessModelIdCriterium(processModelId));
         }
 
         public void FilterByProcessModelName(string processModelName)
         {
-            var criterium = new ViaProcessModelNameCriterium(processModelName);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaProcessModelNameCriterium(processModelName));
         }
 
         public void FilterByProcessModelHash(string processModelHash)
         {
-            var criterium = new ViaProcessModelHashCriterium(processModelHash);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaProcessModelHashCriterium(processModelHash));
         }
 
         /// <summary>
@@ -70,8 +64,7 @@ namespace PrilaNia.Engine.ProcessInstances.Requests
         /// </summary>
         public void FilterByOwnerId(Identities.IIdentityReference ownerId)
         {
-            var criterium = new ViaOwnerIdCriterium(ownerId);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaOwnerIdCriterium(ownerId));
         }
 
         /// <summary>
@@ -79,14 +72,12 @@ namespace PrilaNia.Engine.ProcessInstances.Requests
         /// </summary>
         public void FilterByState(ProcessState state)
         {
-            var criterium = new ViaStateCriterium(state);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaStateCriterium(state));
         }
 
         public void FilterByParentProcessInstanceId(string parentProcessInstanceId)
         {
-            var criterium = new ViaParentProcessInstanceIdCriterium(parentProcessInstanceId);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaParentProcessInstanceIdCriterium(parentProcessInstanceId));
         }
 
         /// <summary>
@@ -94,8 +85,7 @@ namespace PrilaNia.Engine.ProcessInstances.Requests
         /// </summary>
         public void FilterByTerminatedByUserId(Identities.IIdentityReference terminatedByUserId)
         {
-            var criterium = new ViaTerminatedByUserIdCriterium(terminatedByUserId);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaTerminatedByUserIdCriterium(terminatedByUserId));
         }
 
         /// <summary>
@@ -104,56 +94,47 @@ namespace PrilaNia.Engine.ProcessInstances.Requests
         /// </summary>
         public void FilterByCreatedBefore(DateTimeOffset createdBefore)
         {
-            var criterium = new ViaCreatedBeforeCriterium(createdBefore);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaCreatedBeforeCriterium(createdBefore));
         }
 
         public void FilterByCreatedAt(DateTimeOffset createdAt)
         {
-            var criterium = new ViaCreatedAtCriterium(createdAt);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaCreatedAtCriterium(createdAt));
         }
 
         public void FilterByCreatedAfter(DateTimeOffset createdAfter)
         {
-            var criterium = new ViaCreatedAfterCriterium(createdAfter);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaCreatedAfterCriterium(createdAfter));
         }
 
         public void FilterByUpdatedBefore(DateTimeOffset updatedBefore)
         {
-            var criterium = new ViaUpdatedBeforeCriterium(updatedBefore);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaUpdatedBeforeCriterium(updatedBefore));
         }
 
         public void FilterByUpdatedAt(DateTimeOffset updatedAt)
         {
-            var criterium = new ViaUpdatedAtCriterium(updatedAt);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaUpdatedAtCriterium(updatedAt));
         }
 
         public void FilterByUpdatedAfter(DateTimeOffset updatedAfter)
         {
-            var criterium = new ViaUpdatedAfterCriterium(updatedAfter);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaUpdatedAfterCriterium(updatedAfter));
         }
 
         public void FilterByFinishedBefore(DateTimeOffset finishedBefore)
         {
-            var criterium = new ViaFinishedBeforeCriterium(finishedBefore);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaFinishedBeforeCriterium(finishedBefore));
         }
 
         public void FilterByFinishedAt(DateTimeOffset finishedAt)
         {
-            var criterium = new ViaFinishedAtCriterium(finishedAt);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaFinishedAtCriterium(finishedAt));
         }
 
         public void FilterByFinishedAfter(DateTimeOffset finishedAfter)
         {
-            var criterium = new ViaFinishedAfterCriterium(finishedAfter);
-            Criteria.Add(criterium);
+            Criteria.Add(new ViaFinishedAfterCriterium(finishedAfter));
         }
     }
 }
