@@ -85,8 +85,8 @@ namespace PrilaNia.Engine.UserTasks
                 while (!stopSignal!.IsCancellationRequested)
                 {
                     // A callback exception is not caught here, so it stops the loop.
-                    var finishedUserTasks = await userTaskClient.QueryAsync(subscriptionSettings.ConfigureQuery, cancellationToken);
-                    callback(finishedUserTasks);
+                    var pendingUserTasks = await userTaskClient.QueryAsync(subscriptionSettings.ConfigureQuery, cancellationToken);
+                    callback(pendingUserTasks);
 
                     // With SubscribeOnce set, the callback runs exactly once and there is no
                     // delay.
