@@ -17,7 +17,6 @@ namespace PrilaNia.Engine.FlowNodeInstances
             get =>
                 this.Where(x => x.Type == type)
                     .OrderBy(x => x.CreatedAt)
-                    .Select(x => x)
                     .LastOrDefault();
         }
     }

@@ -19,7 +19,6 @@ namespace PrilaNia.Engine.UserTasks
         public Token? this[TokenType type] => this
             .Where(x => x.Type == type)
             .OrderBy(x => x.CreatedAt)
-            .Select(x => x)
             .LastOrDefault();
     }
 }

@@ -75,7 +75,7 @@ namespace PrilaNia.Engine.UserTasks
                 StopToken = cancellationToken
             };
 
-            var result = await apiClient!.SendAsync(identityAccessor.Identity, request);
+            var result = await apiClient.SendAsync(identityAccessor.Identity, request);
             // A response without a task list becomes an empty list, so callers never receive null.
             return result.UserTasks ?? Array.Empty<UserTask>();
         }
@@ -94,7 +94,7 @@ namespace PrilaNia.Engine.UserTasks
                 StopToken = cancellationToken
             };
 
-            await apiClient!.SendAsync<NoPayload>(identityAccessor.Identity, request);
+            await apiClient.SendAsync<NoPayload>(identityAccessor.Identity, request);
         }
 
         /// <inheritdoc/>
@@ -110,7 +110,7 @@ namespace PrilaNia.Engine.UserTasks
                 StopToken = cancellationToken
             };
 
-            await apiClient!.SendAsync<NoPayload>(identityAccessor.Identity, request);
+            await apiClient.SendAsync<NoPayload>(identityAccessor.Identity, request);
         }
 
         /// <inheritdoc/>
