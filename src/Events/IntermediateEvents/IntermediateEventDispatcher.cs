@@ -58,7 +58,7 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
             }
         }
 
-        private void Dispatch(Events.IntermediateEvents.IntermediateEvent intermediateEvent)
+        private void Dispatch(IntermediateEvent intermediateEvent)
         {
             // Start to process the worker for a specific event without awaiting it.
             _ = Task.Run(async () =>

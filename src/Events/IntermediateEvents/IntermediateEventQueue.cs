@@ -11,7 +11,7 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
     /// </summary>
     internal sealed class IntermediateEventQueue
     {
-        private readonly Channel<Events.IntermediateEvents.IntermediateEvent> queued;
+        private readonly Channel<IntermediateEvent> queued;
         private readonly Channel<int> availableLeases;
 
         private int intermediateEventsCurrentlyInQueue;
@@ -30,7 +30,7 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
                 FullMode = BoundedChannelFullMode.Wait
             };
 
-            queued = Channel.CreateBounded<Events.IntermediateEvents.IntermediateEvent>(channelOptionsQueue);
+            queued = Channel.CreateBounded<IntermediateEvent>(channelOptionsQueue);
 
             var channelOptionsLease = new BoundedChannelOptions(maximumHandlerCount)
             {
@@ -69,7 +69,7 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
             await queued.Writer.WaitToWriteAsync(stopWorking);
         }
 
-        public async Task EnqueueAsync(Events.IntermediateEvents.IntermediateEvent intermediateEvent, CancellationToken stopWorking)
+        public async Task EnqueueAsync(IntermediateEvent intermediateEvent, CancellationToken stopWorking)
         {
             // The lease is taken before writing, so the number of events in the system never
             // exceeds the maximum.
@@ -78,9 +78,9 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
             Interlocked.Increment(ref intermediateEventsCurrentlyInQueue);
         }
 
-        public async Task<Events.IntermediateEvents.IntermediateEvent> DequeueAsync(CancellationToken stopWorking)
+        public async Task<IntermediateEvent> DequeueAsync(CancellationToken stopWorking)
         {
-            Events.IntermediateEvents.IntermediateEvent intermediateEvent = null;
+            IntermediateEvent intermediateEvent = null;
 
             // Ends on cancellation by throwing, as the read does, so the counters below change
             // only for an event that was taken.

@@ -9,7 +9,7 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
     /// Handler registration for one event name that only accepts events of the given subtype.
     /// </summary>
     internal sealed class WorkerProxy<TIntermediateEventType> : IIntermediateEventWorkerProxy
-        where TIntermediateEventType : Events.IntermediateEvents.IntermediateEvent
+        where TIntermediateEventType : IntermediateEvent
     {
         private readonly Worker worker;
 
@@ -53,7 +53,7 @@ namespace PrilaNia.Engine.Events.IntermediateEvents
         
         public string EventName { get; }
 
-        public bool CanHandle(Events.IntermediateEvents.IntermediateEvent intermediateEvent)
+        public bool CanHandle(IntermediateEvent intermediateEvent)
         {
             // Lets a signal and a message with the same name reach only the handlers registered
             // for their own kind.
