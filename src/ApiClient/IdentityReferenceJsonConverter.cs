@@ -16,7 +16,7 @@ namespace PrilaNia.Engine.ApiClient
 
             // The id "dummy_token" maps to the shared anonymous instance; any other value becomes
             // a new SimpleIdentity with only UserId set.
-            return !string.Equals(userId, "dummy_token")
+            return !string.Equals(userId, AnonymousIdentity.Instance.UserId)
                 ? new SimpleIdentity {UserId = userId}
                 : AnonymousIdentity.Instance;
         }
