@@ -23,16 +23,14 @@ namespace PrilaNia.Engine.Events.Requests
             this.payload = payload;
         }
 
-        public
-        TriggerMessageRequest(string messageName, string processInstanceId, object? payload)
+        public TriggerMessageRequest(string messageName, string processInstanceId, object? payload)
         {
             this.messageName = messageName;
             this.processInstanceId = processInstanceId;
             this.payload = payload;
         }
 
-        public
-        TriggerMessageRequest(
+        public TriggerMessageRequest(
             string messageName, string processInstanceId, string? customCorrelationId, object? payload)
         {
             this.messageName = messageName;

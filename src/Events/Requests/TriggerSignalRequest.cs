@@ -33,7 +33,7 @@ namespace PrilaNia.Engine.Events.Requests
             var uri = BuildUri();
 
             // A null payload is sent as NoPayload.Instance, so the body is always a wrapped value.
-            var requestPayload = new SerializablePayload((payload ?? NoPayload.Instance));
+            var requestPayload = new SerializablePayload(payload ?? NoPayload.Instance);
 
             return (HttpMethod.Post, uri, requestPayload);
         }
