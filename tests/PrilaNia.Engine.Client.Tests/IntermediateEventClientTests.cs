@@ -9,16 +9,16 @@ using Xunit;
 namespace PrilaNia.Engine.Tests
 {
     /// <summary>
-    /// The internal intermediate event client from ClientFactory against the stand-in engine.
+    /// The internal intermediate event client from ClientFactory against a stand-in engine of each
+    /// test's own, so that no long poll a disposed client gave up takes another test's event.
     /// </summary>
-    [Collection("engine")]
-    public class IntermediateEventClientTests
+    public class IntermediateEventClientTests : IDisposable
     {
-        private readonly EngineFixture engine;
+        private readonly EngineFixture engine = new EngineFixture();
 
-        public IntermediateEventClientTests(EngineFixture engine)
+        public void Dispose()
         {
-            this.engine = engine;
+            engine.Dispose();
         }
 
         [Fact]
@@ -54,7 +54,9 @@ namespace PrilaNia.Engine.Tests
                 Assert.Equal("throw", message.FlowNodeId);
             }
 
-            // Disposing stops the client's fetching, so a new client receives every event after it.
+            // Disposing stops the client's fetching, so a new client receives every event after it
+            // but the one that the disposed client's last long poll may still take, and the
+            // disposed client's handler gets none.
             var received = 0;
             var allReceived = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
             using (var client = ClientFactory.CreateIntermediateEventClient(engine.Address))
@@ -63,12 +65,13 @@ namespace PrilaNia.Engine.Tests
                 {
                     if (Interlocked.Increment(ref received) == 5) allReceived.TrySetResult();
                 }));
-                for (var i = 0; i < 5; i++)
+                for (var i = 0; i < 6; i++)
                 {
                     await ClientFactory.CreateProcessDefinitionsClient(engine.Address).StartProcessInstanceAsync(messageModel);
                 }
                 await allReceived.Task.WaitAsync(TimeSpan.FromSeconds(10));
             }
+            Assert.Single(messages);
         }
 
         [Fact]
