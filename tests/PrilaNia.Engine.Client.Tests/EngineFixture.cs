@@ -10,7 +10,8 @@ using Xunit;
 namespace PrilaNia.Engine.Tests
 {
     /// <summary>
-    /// Starts the stand-in engine once, in process, on a free loopback port.
+    /// Starts a stand-in engine in process, on a free loopback port: once for the "engine"
+    /// collection, and once for each test of a class that owns one.
     /// </summary>
     public sealed class EngineFixture : IDisposable
     {
